@@ -69,12 +69,11 @@ namespace StructSerializer
         }
 
         /// <summary>
-        /// Returns false if either side is null, including when both are null, so null == null is
-        /// false here.
+        /// Two nulls are equal; a null and a value are not.
         /// </summary>
         public static bool operator ==(CDateOnlyShort D1, CDateOnlyShort D2)
         {
-            if (Object.Equals(D1, null)) return false;
+            if (Object.Equals(D1, null)) return Object.Equals(D2, null);
             if (Object.Equals(D2, null)) return false;
             if (D1.Year == D2.Year && D1.Month == D2.Month && D1.Day == D2.Day) return true;
             return false;

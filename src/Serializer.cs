@@ -255,10 +255,9 @@ namespace StructSerializer
             else return "SetObjectData error: reference of object is NULL";
             try
             {
-                // Types not listed, including decimal, which is not primitive, leave the field
-                // unchanged and still return null.
+                // Types not listed leave the field unchanged and still return null.
                 int ss = attr.Position + INDEX_POSITION;
-                if (T.IsPrimitive)
+                if (T.IsPrimitive || T == typeof(decimal))
                 {
                     if (T == typeof(int)) field.SetValue(obj, Convert.ToInt32(Serializer.GetEnurableData(data, attr.Position + INDEX_POSITION, attr.Size)));
                     else if (T == typeof(long)) field.SetValue(obj, Convert.ToInt64(Serializer.GetEnurableData(data, attr.Position + INDEX_POSITION, attr.Size)));
@@ -289,7 +288,7 @@ namespace StructSerializer
             try
             {
                 int ss = attr.Position + INDEX_POSITION;
-                if (T.IsPrimitive)
+                if (T.IsPrimitive || T == typeof(decimal))
                 {
                     if (T == typeof(int)) field.SetValue(obj, Convert.ToInt32(Serializer.GetEnurableData(data, attr.Position + INDEX_POSITION, attr.Size)));
                     else if (T == typeof(long)) field.SetValue(obj, Convert.ToInt64(Serializer.GetEnurableData(data, attr.Position + INDEX_POSITION, attr.Size)));
@@ -310,16 +309,15 @@ namespace StructSerializer
             return null;
         }
         /// <summary>
-        /// Reads at the absolute INDEX_POSITION and ignores attr.Position. An INDEX_POSITION of 0
-        /// is rejected with the null-reference message.
+        /// Reads at the absolute INDEX_POSITION, 0 included, and ignores attr.Position.
         /// </summary>
         public static string SetObjectDataByPosition(char[] data, Type T, object obj, StructElementAttribute attr, ref FieldInfo field, int INDEX_POSITION)
         {
-            if (data != null && data.Length > 0 && T != null && obj != null && attr != null && field != null && INDEX_POSITION > 0) { }
+            if (data != null && data.Length > 0 && T != null && obj != null && attr != null && field != null && INDEX_POSITION >= 0) { }
             else return "SetObjectData error: reference of object is NULL";
             try
             {
-                if (T.IsPrimitive)
+                if (T.IsPrimitive || T == typeof(decimal))
                 {
                     if (T == typeof(int)) field.SetValue(obj, Convert.ToInt32(Serializer.GetEnurableData(data, INDEX_POSITION, attr.Size)));
                     else if (T == typeof(long)) field.SetValue(obj, Convert.ToInt64(Serializer.GetEnurableData(data, INDEX_POSITION, attr.Size)));
@@ -385,7 +383,7 @@ namespace StructSerializer
                 {
                     int ch = (int)data[i];
                     // The enum bounds are exclusive here too, so only 1488-1514 count as Hebrew.
-                    if (data[i] < (int)ASCI_DATA.HEBREW_MIN || data[i] > (int)ASCI_DATA.HEBREW_MAX)
+                    if (data[i] <= (int)ASCI_DATA.HEBREW_MIN || data[i] >= (int)ASCI_DATA.HEBREW_MAX)
                     {
                         str += data[i].ToString();
                         if (!string.IsNullOrEmpty(digits))
@@ -437,7 +435,7 @@ namespace StructSerializer
             }
             
             // Text after the first NUL is dropped.
-            int f = DST.IndexOf("\0");
+            int f = DST.IndexOf('\0');
             if (f >= 0) DST = DST.Substring(0, f);
 
             if (ELEMENT_TYPE == typeof(string))
@@ -506,7 +504,7 @@ namespace StructSerializer
                 Array.Copy(data, INDEX_POSITION, arr, 0, attr.Size);
                 temp = new string(arr);
 
-                if (ELEMENT_TYPE.IsPrimitive)
+                if (ELEMENT_TYPE.IsPrimitive || ELEMENT_TYPE == typeof(decimal))
                 {
                     if (ELEMENT_TYPE == typeof(int))
                     {
@@ -610,7 +608,7 @@ namespace StructSerializer
                         }
                         else
                         {
-                            if ((FT.IsPrimitive) || (FT == typeof(string)) || (FT.IsEnum) || (FT == typeof(object)))
+                            if ((FT.IsPrimitive) || (FT == typeof(string)) || (FT.IsEnum) || (FT == typeof(object)) || (FT == typeof(DateTime)) || (FT == typeof(decimal)))
                                 SIZE += attrs[0].Size;
                             else
                                 SIZE += GetSize(FT);
