@@ -471,6 +471,10 @@ namespace StructSerializer
                 {
                     OBJ = Convert.ToInt64(DST);
                 }
+                else if (ELEMENT_TYPE == typeof(byte))
+                {
+                    OBJ = Convert.ToByte(DST);
+                }
                 else if (ELEMENT_TYPE == typeof(float))
                 {
                     OBJ = (float)Convert.ToDouble(DST);
@@ -517,6 +521,10 @@ namespace StructSerializer
                     else if (ELEMENT_TYPE == typeof(short))
                     {
                         field.SetValue(obj, GetEnurableData<short>(data, INDEX_POSITION, attr.Size, ELEMENT_TYPE, attr, field, IS_TANDEM));
+                    }
+                    else if (ELEMENT_TYPE == typeof(byte))
+                    {
+                        field.SetValue(obj, GetEnurableData<byte>(data, INDEX_POSITION, attr.Size, ELEMENT_TYPE, attr, field, IS_TANDEM));
                     }
                     else if (ELEMENT_TYPE == typeof(float))
                     {
@@ -590,13 +598,13 @@ namespace StructSerializer
                         // MaxOccurs, when set, takes precedence over Occurs for the element count.
                         if (attrs[0].MaxOccurs > 0)
                         {
-                            if (FT.GetElementType().IsPrimitive || FT.GetElementType().IsEnum)
+                            if (FT.GetElementType().IsPrimitive || FT.GetElementType().IsEnum || FT.GetElementType() == typeof(DateTime) || FT.GetElementType() == typeof(decimal))
                                 SIZE += (attrs[0].MaxOccurs) * (attrs[0].Size);
                             else SIZE += attrs[0].MaxOccurs * GetSize(FT.GetElementType());
                         }
                         else
                         {
-                            if (FT.GetElementType().IsPrimitive || FT.GetElementType().IsEnum)
+                            if (FT.GetElementType().IsPrimitive || FT.GetElementType().IsEnum || FT.GetElementType() == typeof(DateTime) || FT.GetElementType() == typeof(decimal))
                                 SIZE += attrs[0].Occurs * attrs[0].Size;
                             else SIZE += (attrs[0].Occurs) * GetSize(FT.GetElementType());
                         }

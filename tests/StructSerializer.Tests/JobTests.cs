@@ -38,8 +38,8 @@ namespace StructSerializer.Tests
         [Fact]
         public void MeasuresRecordLayouts()
         {
-            // 6 + 4x2 + 2x6 + 10 + 14 + 8 + 6 + 1
-            Assert.Equal(65, Serializer.GetSize(typeof(Layout)));
+            // 6 + 4x2 + 2x6 + 10 + 14 + 8 + 6 + 1 + 2x6 + 2x8
+            Assert.Equal(93, Serializer.GetSize(typeof(Layout)));
             Assert.Equal(45, Serializer.GetSize(typeof(Line)));
             Assert.Equal(12, Serializer.GetSize(typeof(CDateAndTimeShort)));
             Assert.Equal(14, Serializer.GetSize(typeof(CDateAndTimeLong)));
@@ -105,6 +105,9 @@ namespace StructSerializer.Tests
             Strict(s, "Digits", " 1.50");
             Strict(s, "Amount", "012.50");
             Assert.Equal((42, " 1.50", 12.50m), (s.Number, s.Digits, s.Amount));
+            var line = new Line();
+            Strict(line, "B", "255");
+            Assert.Equal((byte)255, line.B);
             Strict(s, "Text", "ABC  ");
             Assert.Equal("ABC  ", s.Text);
             Strict(s, "Text", "AB\0CD");

@@ -26,6 +26,8 @@ namespace StructSerializer.Tests
         [StructElement(Size = 8)] public DateTime When;
         [StructElement(Size = 6)] public decimal Amount;
         [StructElement(Size = 1)] public HebEncoding Kind;
+        [StructElement(Occurs = 2, Size = 6)] public decimal[] Rates;
+        [StructElement(Occurs = 1, MaxOccurs = 2, Size = 8)] public DateTime[] Days;
         public int NotInRecord;
     }
 
