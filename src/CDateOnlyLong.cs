@@ -48,7 +48,7 @@ namespace StructSerializer
             }
             catch
             {
-                return Convert.DBNull; ;
+                return Convert.DBNull;
             }
         }
     }

@@ -196,7 +196,6 @@ namespace StructSerializer
                     object[] Attributes = nextField.GetCustomAttributes(typeof (StructElementAttribute), false);
                     if (Attributes != null && Attributes.Length > 0)
                     {
-                        string str = nextField.Name;
                         foreach (Attribute attr in Attributes)
                         {
                             StructElementAttribute ASci = attr as StructElementAttribute;
@@ -256,7 +255,6 @@ namespace StructSerializer
             try
             {
                 // Types not listed leave the field unchanged and still return null.
-                int ss = attr.Position + INDEX_POSITION;
                 if (T.IsPrimitive || T == typeof(decimal))
                 {
                     if (T == typeof(int)) field.SetValue(obj, Convert.ToInt32(Serializer.GetEnurableData(data, attr.Position + INDEX_POSITION, attr.Size)));
@@ -287,7 +285,6 @@ namespace StructSerializer
             else return "SetObjectData error: reference of object is NULL";
             try
             {
-                int ss = attr.Position + INDEX_POSITION;
                 if (T.IsPrimitive || T == typeof(decimal))
                 {
                     if (T == typeof(int)) field.SetValue(obj, Convert.ToInt32(Serializer.GetEnurableData(data, attr.Position + INDEX_POSITION, attr.Size)));
@@ -381,7 +378,6 @@ namespace StructSerializer
                 StringBuilder b = new StringBuilder();
                 for (int i = data.Length - 1; i >= 0; i--)
                 {
-                    int ch = (int)data[i];
                     // The enum bounds are exclusive here too, so only 1488-1514 count as Hebrew.
                     if (data[i] <= (int)ASCI_DATA.HEBREW_MIN || data[i] >= (int)ASCI_DATA.HEBREW_MAX)
                     {
@@ -580,16 +576,16 @@ namespace StructSerializer
                 Type FT;
                 if (it.MemberType == MemberTypes.Field)
                 {
-                    if (((FieldInfo)(object)it).IsLiteral || ((FieldInfo)(object)it).IsStatic)
+                    if (((FieldInfo)it).IsLiteral || ((FieldInfo)it).IsStatic)
                     {
                         continue;
                     }
-                    FT = ((FieldInfo)(object)it).FieldType;
+                    FT = ((FieldInfo)it).FieldType;
                 }
-                else if (it.MemberType == MemberTypes.Property) FT = ((PropertyInfo)(object)it).PropertyType;
+                else if (it.MemberType == MemberTypes.Property) FT = ((PropertyInfo)it).PropertyType;
                 else continue;
 
-                StructElementAttribute[] attrs = (StructElementAttribute[])(object)it.GetCustomAttributes(typeof(StructElementAttribute), true);
+                StructElementAttribute[] attrs = (StructElementAttribute[])it.GetCustomAttributes(typeof(StructElementAttribute), true);
                 if (attrs.Length == 0) { }
                 else
                 {
