@@ -342,7 +342,7 @@ namespace StructSerializer
                 for (int j = 0; j < data.Length; j++)
                 {
                     // Counts a letter only in the code range 1488-1514.
-                    if (char.IsLetter(data[j]) && (data[j] > 1487 && data[j] < 1515)) return true;
+                    if (char.IsLetter(data[j]) && (data[j] > (int)ASCI_DATA.HEBREW_MIN && data[j] < (int)ASCI_DATA.HEBREW_MAX)) return true;
                 }
             }
             catch
