@@ -334,7 +334,7 @@ namespace StructSerializer
             }
             return null;
         }
-        private static bool isHebrue(string data)
+        private static bool IsHebrew(string data)
         {
             if (string.IsNullOrEmpty(data)) return false;
             try
@@ -350,7 +350,7 @@ namespace StructSerializer
             }
             return false;
         }
-        private static string HebruwRevers(string data)
+        private static string ReverseText(string data)
         {
             if (string.IsNullOrEmpty(data)) return data;
             try
@@ -368,11 +368,11 @@ namespace StructSerializer
         /// Reverses the whole string but keeps each run of non-Hebrew characters, such as digits,
         /// in its original order, so numbers stay readable after the reorder.
         /// </summary>
-        private static string IsContainDigitsHeb(string data)
+        private static string ToReadingOrder(string data)
         {
             if (string.IsNullOrEmpty(data)) return data;
-            var digits = "";
-            var str = "";
+            var hebrewRun = "";
+            var otherRun = "";
             try
             {
                 StringBuilder b = new StringBuilder();
@@ -381,25 +381,25 @@ namespace StructSerializer
                     // The enum bounds are exclusive here too, so only 1488-1514 count as Hebrew.
                     if (data[i] <= (int)ASCI_DATA.HEBREW_MIN || data[i] >= (int)ASCI_DATA.HEBREW_MAX)
                     {
-                        str += data[i].ToString();
-                        if (!string.IsNullOrEmpty(digits))
+                        otherRun += data[i].ToString();
+                        if (!string.IsNullOrEmpty(hebrewRun))
                         {
-                            b.Append(digits); digits = "";
+                            b.Append(hebrewRun); hebrewRun = "";
                         }
                     }
                     else
                     {
-                        digits += data[i].ToString();
-                        if (!string.IsNullOrEmpty(str))
+                        hebrewRun += data[i].ToString();
+                        if (!string.IsNullOrEmpty(otherRun))
                         {
-                            b.Append(HebruwRevers(str)); str = "";
+                            b.Append(ReverseText(otherRun)); otherRun = "";
                         }
                     }
                 }
-                if (!string.IsNullOrEmpty(str)) b.Append(HebruwRevers(str));
-                if (!string.IsNullOrEmpty(digits))
+                if (!string.IsNullOrEmpty(otherRun)) b.Append(ReverseText(otherRun));
+                if (!string.IsNullOrEmpty(hebrewRun))
                 {
-                    b.Append(digits);
+                    b.Append(hebrewRun);
                 }
                 return b.ToString();
             }
@@ -441,9 +441,9 @@ namespace StructSerializer
                     if (Helper.IsNumericType(DST)) OBJ = DST;
                     else throw new ArgumentException("Element " + field.Name + " Typeof String is not NUMERIC!");
                 }
-                else if (IS_TANDEM && isHebrue(DST))
+                else if (IS_TANDEM && IsHebrew(DST))
                 {
-                    DST = IsContainDigitsHeb(DST);
+                    DST = ToReadingOrder(DST);
                     OBJ = DST;
                 }
                 else OBJ = DST;
