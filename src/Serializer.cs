@@ -133,15 +133,15 @@ namespace StructSerializer
                 {
                     foreach (Attribute attr in attrs)
                     {
-                        StructElementAttribute ASci = attr as StructElementAttribute;
-                        if (ASci == null)
+                        StructElementAttribute element = attr as StructElementAttribute;
+                        if (element == null)
                         {
                             continue;
                         }
                         if (T == typeof(string) || T.IsPrimitive)
                         {
-                            str = GetEnurableData(str_t, Position, ASci.Size);
-                            Position += ASci.Size; return str;
+                            str = GetEnurableData(str_t, Position, element.Size);
+                            Position += element.Size; return str;
                         }
                     }
                 }
@@ -198,12 +198,12 @@ namespace StructSerializer
                     {
                         foreach (Attribute attr in Attributes)
                         {
-                            StructElementAttribute ASci = attr as StructElementAttribute;
-                            if (ASci == null)
+                            StructElementAttribute element = attr as StructElementAttribute;
+                            if (element == null)
                             {
                                 continue;
                             }
-                            return ASci.Size;
+                            return element.Size;
                         }
                     }
 
@@ -409,7 +409,7 @@ namespace StructSerializer
         /// <summary>
         /// Copies Size chars from Position; it throws if that range runs past the end of Data.
         /// </summary>
-        public static TYpe GetEnurableData<TYpe>(char[] Data, int Position, int Size, Type ELEMENT_TYPE, StructElementAttribute attr, FieldInfo field, bool IS_TANDEM=false)
+        public static TValue GetEnurableData<TValue>(char[] Data, int Position, int Size, Type ELEMENT_TYPE, StructElementAttribute attr, FieldInfo field, bool IS_TANDEM=false)
         {
 
             char[] CH_DST = new char[Size];
@@ -425,9 +425,9 @@ namespace StructSerializer
 
                     if (attr.IsNumeric) OBJ = new string('0', Size);
                     else OBJ = new string(' ', Size);
-                    return (TYpe)OBJ;
+                    return (TValue)OBJ;
                 }
-                return default(TYpe);
+                return default(TValue);
             }
             
             // Text after the first NUL is dropped.
@@ -485,7 +485,7 @@ namespace StructSerializer
                 }
             // Unlisted types, such as long requested as int, throw InvalidCastException when
             // unboxed.
-            return (TYpe)OBJ;
+            return (TValue)OBJ;
         }
         /// <summary>
         /// Unlike SetObjectData, this throws: it wraps any error with the field name, its position
