@@ -7,7 +7,7 @@ using StructSerializer;
 using Xunit;
 namespace StructSerializer.Tests
 {
-    public class JobTests
+    public class SerializerTests
     {
         const string LINE = "1234" + "123456" + "-12" + "255" + "  1.5" + " 2.25" + "012.50" + "Dana " + "20240315";
 
