@@ -566,8 +566,8 @@ namespace StructSerializer
         {
             if (T.GetCustomAttributes(typeof(StructElementAttribute), true).Length == 0) return 0;
             int SIZE = 0;
-            MemberInfo[] Fields = T.GetMembers();
-            foreach (MemberInfo it in Fields)
+            MemberInfo[] Members = T.GetMembers();
+            foreach (MemberInfo it in Members)
             {
                 if (it.MemberType != MemberTypes.Field && it.MemberType != MemberTypes.Property)
                 {
